@@ -74,5 +74,7 @@ namespace LD40
     /// </summary>
     public enum ScreenType { LootDrop, Inventory, Shop }
 
-    public enum ButtonState { Idle, Hovered, Pressed, HS }
+    public enum ButtonState { Idle, Hovered, Pressed, HS, Released }
+
+    public enum TriggerType { KillBox, Incinerator, Inventory }
 }

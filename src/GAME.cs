@@ -1189,7 +1189,7 @@ namespace LD40
 			// Only loot weaker than the current best of its category can be evicted, and the first
 			// one found goes. If none qualifies, nothing is removed and the list stays above the
 			// cap.
-			if (ListItemLoot.Count > MAX_NB_LOOTBOX_IN_SCENE)
+			if (ListItemLoot.Count > MAX_NB_LOOT_IN_SCENE)
 			{
 				ItemLoot ilWasted = null;
 				for (int i = 0; i < ListItemLoot.Count; i++)

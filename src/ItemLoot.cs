@@ -50,22 +50,22 @@ namespace LD40
             { ItemCategory.Armor, new List<ItemBonuses>
                 { ItemBonuses.Protection, ItemBonuses.Strength, ItemBonuses.Charisma, ItemBonuses.Magic, ItemBonuses.Cozy, ItemBonuses.Swag, ItemBonuses.Determination, ItemBonuses.Happiness } },
 
-            { ItemCategory.Books, new List<ItemBonuses>
+            { ItemCategory.Book, new List<ItemBonuses>
                 { ItemBonuses.Magic, ItemBonuses.Skill, ItemBonuses.Wisdom, ItemBonuses.Culture, ItemBonuses.Meditation, ItemBonuses.Happiness } },
 
-            { ItemCategory.Decorations, new List<ItemBonuses>
+            { ItemCategory.Furniture, new List<ItemBonuses>
                 { ItemBonuses.Protection, ItemBonuses.Charisma, ItemBonuses.Wisdom, ItemBonuses.Meditation, ItemBonuses.Cozy, ItemBonuses.Social, ItemBonuses.Swag, ItemBonuses.Happiness } },
 
-            { ItemCategory.Furnitures, new List<ItemBonuses>
+            { ItemCategory.Mount, new List<ItemBonuses>
                 { ItemBonuses.Protection, ItemBonuses.Strength, ItemBonuses.Charisma, ItemBonuses.Speed, ItemBonuses.Cozy, ItemBonuses.Swag, ItemBonuses.Damage, ItemBonuses.Violence, ItemBonuses.Social, ItemBonuses.Determination, ItemBonuses.Happiness } },
 
-            { ItemCategory.Jewelery, new List<ItemBonuses>
+            { ItemCategory.Shader, new List<ItemBonuses>
                 { ItemBonuses.Protection, ItemBonuses.Charisma, ItemBonuses.Magic, ItemBonuses.Cozy, ItemBonuses.Social, ItemBonuses.Swag, ItemBonuses.Determination, ItemBonuses.Happiness } },
 
-            { ItemCategory.MagicalObject, new List<ItemBonuses>
+            { ItemCategory.Trinket, new List<ItemBonuses>
                 { ItemBonuses.Protection, ItemBonuses.Strength, ItemBonuses.Speed, ItemBonuses.Skill, ItemBonuses.Wisdom, ItemBonuses.Charisma, ItemBonuses.Damage, ItemBonuses.Magic, ItemBonuses.Swag, ItemBonuses.Happiness } },
 
-            { ItemCategory.Transport, new List<ItemBonuses>
+            { ItemCategory.Weapon, new List<ItemBonuses>
                 { ItemBonuses.Damage, ItemBonuses.Strength, ItemBonuses.Dexterity, ItemBonuses.Violence, ItemBonuses.Magic, ItemBonuses.Swag, ItemBonuses.Determination, ItemBonuses.Happiness } }
         };
 
@@ -94,7 +94,7 @@ namespace LD40
                         { "Zero Suit", "Vader Helmet", "Invisibility Cloak", "Majora's Mask", "Power Armor" } },
                 }
             },
-            { ItemCategory.Books, new Dictionary<ItemGrade, List<string>>
+            { ItemCategory.Book, new Dictionary<ItemGrade, List<string>>
                 {
                     {ItemGrade.E, new List<string>
                         { "Book of Magic", "User Manual" } },
@@ -114,7 +114,7 @@ namespace LD40
                         { "Hitchhiker's Guide", "Pnakotic Manuscripts", "Death Star plans", "Elder Scroll" } },
                 }
             },
-            { ItemCategory.Decorations, new Dictionary<ItemGrade, List<string>>
+            { ItemCategory.Furniture, new Dictionary<ItemGrade, List<string>>
                 {
                     {ItemGrade.E, new List<string>
                         { "Chair", "Table", "Chest", "Bed" } },
@@ -134,7 +134,7 @@ namespace LD40
                         { "Jacuzzi", "Holographic display", "Magical Wardrobe", "Smoking Mirror", "Marble Statue" } },
                 }
             },
-            { ItemCategory.Furnitures, new Dictionary<ItemGrade, List<string>>
+            { ItemCategory.Mount, new Dictionary<ItemGrade, List<string>>
                 {
                     {ItemGrade.E, new List<string>
                         { "Donkey", "Monocycle", "Yak", "Llama", "Turtle" } },
@@ -154,7 +154,7 @@ namespace LD40
                         { "Pegasus", "Cerberus", "Catbus", "Flying Nimbus", "K.I.T.T.", "Boat of Charon", "Enterprise", "King of Red Lions", "Flying dutchman", "Millenium Falcon", "Time Machine", "Narwhal" } },
                 }
             },
-            { ItemCategory.Jewelery, new Dictionary<ItemGrade, List<string>>
+            { ItemCategory.Shader, new Dictionary<ItemGrade, List<string>>
                 {
                     {ItemGrade.E, new List<string>
                         { "Plain", "Rusty", "Wool"} },
@@ -174,7 +174,7 @@ namespace LD40
                         { "Iridescent", "Invisible", "Flames"} },
                 }
             },
-            { ItemCategory.MagicalObject, new Dictionary<ItemGrade, List<string>>
+            { ItemCategory.Trinket, new Dictionary<ItemGrade, List<string>>
                 {
                     {ItemGrade.E, new List<string>
                         { "Necklace", "Ring"} },
@@ -194,7 +194,7 @@ namespace LD40
                         { "One Ring", "Pip-Boy 3000", "Chronal accelerator", "Pandora's box", "Mül converter", "Sorting hat"} },
                 }
             },
-            { ItemCategory.Transport, new Dictionary<ItemGrade, List<string>>
+            { ItemCategory.Weapon, new Dictionary<ItemGrade, List<string>>
                 {
                     {ItemGrade.E, new List<string>
                         { "Club", "Dagger", "Fork", "Peashooter", "Sling" } },
