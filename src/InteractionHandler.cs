@@ -234,7 +234,7 @@ namespace LD40
 
             // Radius doubles with each bonus level: level 0 gives 0.02 + 0.06 = 0.08, level 2
             // gives 0.02 + 0.24 = 0.26.
-            Collider[] hitColliders = Physics.OverlapCapsule(ray.origin, ray.origin + ray.direction * 50, 0.02f + 0.06f*Mathf.Pow(2, GAME.game.GetImprovementBonusValue(BonusType.CoinsValueMultiplier)), layerDecoratives);
+            Collider[] hitColliders = Physics.OverlapCapsule(ray.origin, ray.origin + ray.direction * 50, 0.02f + 0.06f*Mathf.Pow(2, GAME.game.GetImprovementBonusValue(BonusType.MagneticCoinGrabSize)), layerDecoratives);
             for (int i = 0; i < hitColliders.Length; i++)
             {
                 ItemDecorative itemDecorative = GAME.game.FindItemDecorativeByTransform(hitColliders[i].transform);

@@ -27,5 +27,28 @@ namespace LD40.Tests
             Assert.InRange(counts[7], 240, 285);
             Assert.InRange(counts[6], 12, 50);
         }
+
+        [Fact]
+        public void CoinGrabReachGrowsWithMagneticCoinGrabSizeAndNotWithTheCoinMultiplier()
+        {
+            game.CurrentInGameGold = 10000;
+            // The fifth offer is the coin multiplier: the reach stays at radius 0.08.
+            BuyImprovements(5);
+            Assert.Equal(1, game.GetImprovementBonusValue(BonusType.CoinsValueMultiplier));
+            Run("mouse 640 300", "wait 2");
+            ItemDecorative near = CoinBesideThePointer(0.05f, 12f);
+            ItemDecorative far = CoinBesideThePointer(0.11f, 16f);
+            Run("wait 0.1");
+            Assert.Contains(near, game.ListItemDecorativeGrabbed);
+            Assert.DoesNotContain(far, game.ListItemDecorativeGrabbed);
+
+            // The sixteenth is the first coin grab reach: radius 0.14.
+            BuyImprovements(11);
+            Assert.Equal(1, game.GetImprovementBonusValue(BonusType.MagneticCoinGrabSize));
+            Run("mouse 640 300", "wait 2");
+            far = CoinBesideThePointer(0.11f, 16f);
+            Run("wait 0.1");
+            Assert.Contains(far, game.ListItemDecorativeGrabbed);
+        }
     }
 }
