@@ -37,11 +37,11 @@ namespace LD40.Example
 
             // Loot drop screen: the grinder on the right, the kill box on the left, the inventory
             // zone on the floor from under the drop zone to under the camera.
-            Transform grinder = Zone("Grinder", new Vector3(8.5f, 3f, 4f), new Vector3(4f, 6f, 10f), TriggerType.Incinerator);
+            Transform grinder = Zone("Grinder", new Vector3(8.5f, 3f, 4f), new Vector3(4f, 6f, 14f), TriggerType.Incinerator);
             Rotation rotation = grinder.gameObject.AddComponent<Rotation>();
             rotation.rotationFactor = Vector3.up;
             rotation.listObjectsToRotate = new List<Transform> { Make("Turbine", new Vector3(8.5f, 0.5f, 4f), Vector3.one, null).transform };
-            Zone("KillBox", new Vector3(-8.5f, 3f, 4f), new Vector3(4f, 6f, 10f), TriggerType.KillBox);
+            Zone("KillBox", new Vector3(-8.5f, 3f, 4f), new Vector3(4f, 6f, 14f), TriggerType.KillBox);
             Zone("InventoryZone", new Vector3(0f, 1.25f, -0.5f), new Vector3(12f, 4.5f, 19f), TriggerType.Inventory);
             game.SpawnPointIncinerator = Make("IncineratorSpawnPoint", new Vector3(6f, 8f, 2f), Vector3.one, null).transform;
             game.TVFXLootGrind = Effect("GrindEffect", grinder.position, null);

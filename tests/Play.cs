@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using LD40.Example;
 using UnityEngine;
@@ -44,6 +45,68 @@ namespace LD40.Tests
         }
 
         protected static string Text(string name) => Host.Find(name).GetComponent<TextMesh>().text;
+
+        protected static void Click(string name) => Run("point " + name, "press", "release");
+
+        /// <summary>
+        /// Grabs the item, points at the target and lets go there.
+        /// </summary>
+        protected static string Drag(Transform item, string target) => Run("point " + item.name, "press", "point " + target, "wait 0.2", "release");
+
+        /// <summary>
+        /// Grabs the loot box and swings it across the middle of the screen; the button stays held.
+        /// </summary>
+        protected static void Shake(Transform box, int swings)
+        {
+            Run("point " + box.name, "press");
+            for (int i = 0; i < swings; i++)
+            {
+                Run(i % 2 == 0 ? "mouse 520 400" : "mouse 760 400", "wait 0.2");
+            }
+        }
+
+        /// <summary>
+        /// Grabs the item and lets go where the pointer shows the given point.
+        /// </summary>
+        protected string DragTo(Transform item, Vector3 at)
+        {
+            Vector3 v = game.mainCamera.WorldToViewportPoint(at);
+            return Run("point " + item.name, "press", string.Format(CultureInfo.InvariantCulture, "mouse {0} {1}", v.x * Screen.width, v.y * Screen.height), "wait 0.2", "release");
+        }
+
+        /// <summary>
+        /// A loot dropped by the first loot box, set down in front of and below the drop zone at x.
+        /// </summary>
+        protected ItemLoot NewLoot(ItemGrade grade, float x)
+        {
+            game.GenerateLoot(game.ListItemLootBox[0], grade);
+            ItemLoot loot = game.ListItemLoot[game.ListItemLoot.Count - 1];
+            loot.TItem.position = new Vector3(x, 4.2f, -1f);
+            return loot;
+        }
+
+        /// <summary>
+        /// New loot set side by side until two share a category: the earlier one first.
+        /// </summary>
+        protected ItemLoot[] SameCategoryPair(ItemGrade grade)
+        {
+            for (int i = 0; ; i++)
+            {
+                ItemLoot loot = NewLoot(grade, i - 4f);
+                ItemLoot twin = game.ListItemLoot.Find(l => l != loot && l.ItemCategory == loot.ItemCategory);
+                if (twin != null)
+                {
+                    return new ItemLoot[] { twin, loot };
+                }
+            }
+        }
+
+        /// <summary>
+        /// Drags the loot straight down into the inventory zone.
+        /// </summary>
+        protected string Store(ItemLoot loot) => DragTo(loot.TItem, new Vector3(loot.TItem.position.x, 1.5f, loot.TItem.position.z));
+
+        protected static Color ColorOf(Transform t) => t.GetComponent<Renderer>().material.GetColor("_Color");
 
         /// <summary>
         /// Goes up to the shop and clicks the first improvement on display, count times.
