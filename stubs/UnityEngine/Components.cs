@@ -19,7 +19,6 @@ namespace UnityEngine
         public void SetFloat(string propertyName, float value) => values[propertyName] = value;
         public Color GetColor(string propertyName) => values.TryGetValue(propertyName, out object v) ? (Color)v : Color.white;
         public Texture GetTexture(string propertyName) => values.TryGetValue(propertyName, out object v) ? (Texture)v : null;
-        public float GetFloat(string propertyName) => values.TryGetValue(propertyName, out object v) ? (float)v : 0f;
 
         public override string ToString()
         {

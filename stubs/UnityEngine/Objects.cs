@@ -80,8 +80,6 @@ namespace UnityEngine
         public string tag = "Untagged";
         public int layer;
 
-        public GameObject() : this("New Game Object") { }
-
         public GameObject(string name)
         {
             this.name = name;
@@ -184,11 +182,7 @@ namespace UnityEngine
         public GameObject gameObject { get; internal set; }
         public Transform transform => gameObject.transform;
 
-        public string tag
-        {
-            get => gameObject.tag;
-            set => gameObject.tag = value;
-        }
+        public string tag => gameObject.tag;
 
         public override string name
         {
@@ -335,11 +329,6 @@ namespace UnityEngine
             {
                 rotation = Quaternion.Euler(eulers) * rotation;
             }
-        }
-
-        internal override Component Copy(GameObject owner)
-        {
-            throw new InvalidOperationException("A transform is copied with its GameObject");
         }
     }
 

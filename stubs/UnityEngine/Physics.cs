@@ -62,7 +62,6 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         public bool isKinematic;
-        public float mass = 1f;
         public Vector3 velocity;
 
         public void MovePosition(Vector3 position)
@@ -74,7 +73,7 @@ namespace UnityEngine
 
         public void AddForce(Vector3 force, ForceMode mode)
         {
-            velocity += mode == ForceMode.Impulse ? force / mass : force * Time.fixedDeltaTime / mass;
+            velocity += mode == ForceMode.Impulse ? force : force * Time.fixedDeltaTime;
         }
     }
 
