@@ -30,7 +30,7 @@ namespace UnityEngine
         /// </summary>
         public static List<GameObject> Objects => objects.FindAll(go => !go.IsPrefab);
 
-        internal static List<GameObject> All => new List<GameObject>(objects);
+        internal static List<GameObject> All => objects;
 
         /// <summary>
         /// Takes the object out of the scene: its scripts don't run, and rays and triggers don't
