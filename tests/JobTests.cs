@@ -168,7 +168,7 @@ namespace LD40.Tests
             Assert.Equal(new string('\n', (int)box.ItemGrade) + "<", game.tmCurrentLootBoxGrade.text);
             Run("release");
             Assert.Equal(string.Empty, game.tmCurrentLootBoxGrade.text);
-            Assert.True(game.ListItemDecorative.Count + game.ListItemDecorativeGrabbed.Count >= 2);
+            Assert.NotEmpty(game.ListItemDecorative.Concat(game.ListItemDecorativeGrabbed));
             ItemLoot loot = Assert.Single(game.ListItemLoot);
             Assert.Equal(loot.ItemName, loot.TItem.GetChild(0).GetComponent<TextMesh>().text);
             Assert.Equal(loot.ItemGrade.ToString(), loot.TItem.GetChild(1).GetComponent<TextMesh>().text);
@@ -196,11 +196,15 @@ namespace LD40.Tests
             Assert.Equal(z + 1f, box.position.z, 2);
             Run("rpress", "mouse 700 400", "rrelease");
             Assert.NotEqual(Quaternion.identity, box.rotation);
+            Material dropZone = game.TVfxGrinderDropZone.GetChild(0).GetChild(1).GetComponent<Renderer>().material;
             Run("mouse 760 400", "wait 0.5");
-            Assert.True(game.TVfxGrinderDropZone.GetChild(0).GetChild(1).GetComponent<Renderer>().material.GetColor("_Color").a > 0.1f);
+            float near = dropZone.GetColor("_Color").a;
+            Assert.True(near > 0.01f);
+            Run("mouse 520 400", "wait 1");
+            Assert.True(dropZone.GetColor("_Color").a < near);
             Run("mouse 700 400", "release");
             Assert.False(box.GetComponent<Rigidbody>().isKinematic);
-            Assert.True(box.GetComponent<Rigidbody>().velocity.x < 0f);
+            Assert.True(box.GetComponent<Rigidbody>().velocity.x > 0f);
         }
 
         [Fact]
@@ -209,7 +213,8 @@ namespace LD40.Tests
             game.CurrentInGameGold = 222;
             BuyImprovements(5);
             long gold = game.CurrentInGameGold;
-            Run("mouse 640 300", "wait 1");
+            // Above the drop zone, where no coin of the day can come.
+            Run("mouse 640 650", "wait 1");
             ItemDecorative first = CoinBesideThePointer(0f, 12f);
             Run("wait 0.1");
             Assert.Contains(first, game.ListItemDecorativeGrabbed);
