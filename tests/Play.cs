@@ -44,8 +44,6 @@ namespace LD40.Tests
             return output.ToString();
         }
 
-        protected static string Text(string name) => Host.Find(name).GetComponent<TextMesh>().text;
-
         protected static void Click(string name) => Run("point " + name, "press", "release");
 
         /// <summary>
