@@ -1031,7 +1031,7 @@ namespace LD40
 			t.GetComponent<Rigidbody>().isKinematic = true;
 			t.GetComponent<MeshCollider>().enabled = false;
 			game.tGoldGrab.position = t.position;
-			game.audioSourceClick.Play();
+			game.audioSourceGoldGrab.Play();
 
 			Debug.Log("GAME:SetSendDecorativeToResourcePanel: StartCoroutine");
 
@@ -1110,6 +1110,7 @@ namespace LD40
 				CurrentInGameGold = 2000444777;
 			}
 
+			ListItemDecorativeGrabbed.Remove(id);
 			Destroy(id.TItem.gameObject);
 		}
 
@@ -1421,7 +1422,7 @@ namespace LD40
 		{
 			// Cubing a uniform value skews grades toward 0. Grade 0 needs r³ < 0.2, which happens
 			// about 58% of the time.
-			return (ItemGrade)Mathf.FloorToInt(Mathf.Pow((Random.value * 1f), 3) * 5);
+			return (ItemGrade)Mathf.FloorToInt(Mathf.Pow((Random.value * 0.9999f), 3) * 5);
 		}
 
 		public Transform CreateLootBox(ItemGrade ig)

@@ -457,9 +457,9 @@ namespace LD40
             {
                 // The impulse is the last frame's displacement, so a fast drag throws and a still
                 // release just drops.
-                objectGrabbedRigidbody.AddForce(lastGrabbedItemDelta, ForceMode.Impulse);
-
                 objectGrabbedRigidbody.isKinematic = false;
+
+                objectGrabbedRigidbody.AddForce(lastGrabbedItemDelta, ForceMode.Impulse);
             }
 
             objectGrabbed = null;

@@ -253,7 +253,7 @@ namespace LD40
             List<string> names = dCategoryAndGradeToName[itemCategory][ItemGrade];
             // The name is picked uniformly from the list for this category and grade. Every
             // category needs a list for every grade, or the lookup throws.
-            itemName = names[Mathf.FloorToInt(Random.value * 1f * names.Count)];
+            itemName = names[Mathf.FloorToInt(Random.value * 0.9999f * names.Count)];
 
             return itemName;
         }
@@ -303,7 +303,7 @@ namespace LD40
             // entries or fewer, none are removed. The removal changes this instance's own list,
             // because the dictionary is built once per ItemLoot.
             while (possibleBonus.Count > nbBonus)
-                possibleBonus.RemoveAt(Mathf.FloorToInt(Random.value * 1f * possibleBonus.Count));
+                possibleBonus.RemoveAt(Mathf.FloorToInt(Random.value * 0.9999f * possibleBonus.Count));
 
             int remainingPower = powerLevel;
 

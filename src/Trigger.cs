@@ -89,8 +89,11 @@ namespace LD40
         {
             DisplayParticlesGrinder();
 
-            // item is not null-checked; a Loot with no ItemLoot makes the coin formula throw.
             ItemLoot item = GAME.game.FindItemLootByTransform(t);
+            if (item == null)
+            {
+                return;
+            }
             Debug.Log("Trigger:CreateDecorativeFromLootBox: Loot converted into $$$_MONEY_$$$");
             // Better grades give more coins: grade SR (0) gives 8 + 3*64 = 200, grade E (7) gives
             // 8 + 3*1 = 11.

@@ -223,6 +223,7 @@ namespace LD40.Tests
             Run("wait 0.8");
             Assert.Equal(gold + 4, game.CurrentInGameGold);
             Assert.True(first.TItem == null);
+            Assert.DoesNotContain(first, game.ListItemDecorativeGrabbed);
             Transform text = game.ListItemTextWithPhysics.Find(t => t.GetComponent<TextMesh>().text == "+4");
             CoinBesideThePointer(0f, 12f);
             Run("wait 0.8");

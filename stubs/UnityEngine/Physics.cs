@@ -73,7 +73,11 @@ namespace UnityEngine
 
         public void AddForce(Vector3 force, ForceMode mode)
         {
-            velocity += mode == ForceMode.Impulse ? force : force * Time.fixedDeltaTime;
+            // Forces on a kinematic body are ignored, as in Unity.
+            if (!isKinematic)
+            {
+                velocity += mode == ForceMode.Impulse ? force : force * Time.fixedDeltaTime;
+            }
         }
     }
 
