@@ -455,10 +455,10 @@ namespace LD40
         {
             if (objectGrabbedRigidbody != null)
             {
-                // The impulse is the last frame's displacement, so a fast drag throws and a still
-                // release just drops.
                 objectGrabbedRigidbody.isKinematic = false;
 
+                // The impulse is the last frame's displacement, so a fast drag throws and a still
+                // release just drops.
                 objectGrabbedRigidbody.AddForce(lastGrabbedItemDelta, ForceMode.Impulse);
             }
 
